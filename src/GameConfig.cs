@@ -18,7 +18,7 @@ public class GameConfig
     public List<HeroConfig> HeroConfigs { get => heroConfigs; set => heroConfigs = value; }
     public GlobeConfig GlobeConfig { get => globeConfig; set => globeConfig = value; }
 
-    public static void Init(idleHero.idleHeroGameManager gameMgr) {
+    public static void Init(idleHeroGameManager gameMgr) {
         // Only the first call builds and parses. Later calls keep the first tables, even with a
         // different manager.
         if (Instance == null) {

@@ -7,9 +7,7 @@ using Random = UnityEngine.Random;
 
 using TMPro;
 using System;
-using gameSaveData;
 using DarkTonic.CoreGameKit;
-using BehaviorDesigner.Runtime.Tactical;
 
 
 public class UIController : MonoBehaviour {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using BehaviorDesigner.Runtime;
-using BehaviorDesigner.Runtime.Tactical;
 using DG.Tweening;
 using TMPro;
 
@@ -53,6 +52,7 @@ public enum ANIMALL_TYPE
     CHICKEN,
     RABBIT_BROWN,
     RABBIT_WHITE,
+    PASSIVE,
     MAX_TYPE,
 
 }

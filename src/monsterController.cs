@@ -1,9 +1,7 @@
-using Detecting;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-using idleHero;
 using TMPro;
 
 using DarkTonic.CoreGameKit;
