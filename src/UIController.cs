@@ -499,6 +499,8 @@ public class UIController : MonoBehaviour {
             }
         }
 
+        refreshFuryUI();
+
         if (mainMunGrp.activeSelf)
         {
             mainMunGrp.transform.Find("getHeroButton/moneyNum").GetComponent<TextMeshProUGUI>().text = idleHeroGameManager.Instance.currLevelUpMoney(0).ToString();

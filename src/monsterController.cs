@@ -139,6 +139,9 @@ public class monsterController : MonoBehaviour
         GetComponent<Animator>().SetBool(attrib.closingAnimBoolPar, false);
         GetComponent<Animator>().SetBool("isDead", true);
 
+        idleHeroGameManager.Instance.currMonsterList.Remove(GetComponent<idleHuntMonsterController>());
+        PoolBoss.Despawn(transform);
+
         // The last monster to die ends the level as a win.
         if(idleHeroGameManager.Instance.judgeAllMonsterDeath() == true)
         {
@@ -148,7 +151,30 @@ public class monsterController : MonoBehaviour
 
     public void judgeHeroPos()
     {
-        ;
+        preHeroPos = idleHeroGameManager.Instance.currHero.transform.position;
+
+        // A hit makes the monster flee first; it closes in again once the flee wait is over.
+        if (isFleeing)
+        {
+            isFleeing = false;
+            isFleedWait = true;
+            GetComponent<Animator>().SetBool(attrib.runingBoolPar, true);
+            startFleeHero(attrib.currRunSpeed);
+            Invoke("resetFleedWait", 1.0f);
+        }
+        else if (!isFleedWait)
+        {
+            if (Vector3.Distance(transform.position, preHeroPos) > attrib.minAtkDistance)
+            {
+                GetComponent<Animator>().SetBool(attrib.closingAnimBoolPar, true);
+                startMoveToHero(attrib.currWalkSpeed);
+            }
+            else
+            {
+                GetComponent<Animator>().SetBool("isAttacking", true);
+                attackHero();
+            }
+        }
     }
 
     /// <summary>
