@@ -196,7 +196,7 @@ public partial class GameScene
         m0.heroBaseBlood = 200; m0.heroBaseBloodUpdateAdd = 20;
         m0.heroBaseSpearNum = 3; m0.heroBaseSpearNumUpdateAdd = 1;
         m0.heroBaseRunSpeed = 2; m0.heroBaseRunSpeedUpdatePercent = 0.1f;
-        m0.baseFuryMaxValue = 100; m0.furyDurationTime = 3;
+        m0.baseFuryMaxValue = 60; m0.furyDurationTime = 3;
         m0.bgmController = managerObj.GetComponent<AudioSource>();
         m0.gameAudioListerner = managerObj.GetComponent<AudioListener>();
         m0.gameScenes = gameScenes;
