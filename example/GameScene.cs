@@ -150,7 +150,7 @@ public partial class GameScene
             var mc = m.GetComponent<monsterController>();
             mc.attrib = new idleHeroGameManager.monsterAttrib
             {
-                monsterType = ANIMALL_TYPE.PASSIVE, isCanTurn = true, minAtkDistance = 1.5f, minWalkDistance = 2f,
+                monsterType = ANIMALL_TYPE.PASSIVE, isCanTurn = type == 2, minAtkDistance = 1.5f, minWalkDistance = 2f,
                 MaxWalkSpeed = 2f, MaxRunSpeed = 3f, MaxLife = 100, atk = 10 + 5 * type,
                 walkingState = "walk", runingState = "run", closingAnimBoolPar = "isClosing", runingBoolPar = "isRunning",
             };

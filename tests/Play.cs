@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
@@ -60,6 +61,9 @@ static class Play
             s.Wait(0.7f);
         }
     }
+
+    /// <summary>The scripts of type T on active objects, pooled copies included.</summary>
+    public static T[] Shown<T>() where T : Behaviour => UnityHost.behaviours.OfType<T>().Where(b => b.gameObject.activeInHierarchy).ToArray();
 
     public static void NoScriptErrors() => Assert.Empty(UnityHost.errors);
 }
