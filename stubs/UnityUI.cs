@@ -125,7 +125,5 @@ namespace UnityEngine.UI
             if (e.count <= 1) materials.Remove(customMat.name);
             else materials[customMat.name] = (e.mat, e.count - 1);
         }
-
-        public static int HeldCount(Material customMat) => customMat != null && materials.TryGetValue(customMat.name, out var e) ? e.count : 0;
     }
 }
