@@ -17,6 +17,21 @@ public partial class GameScene
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0 || words[0].StartsWith("#")) return true;
+        try
+        {
+            return Run(words);
+        }
+        catch (Exception e)
+        {
+            // As Unity's console: the error is shown and the game goes on.
+            UnityHost.errors.Add((e.InnerException ?? e).ToString());
+            UnityHost.log.WriteLine("Exception: " + (e.InnerException ?? e).Message);
+            return true;
+        }
+    }
+
+    bool Run(string[] words)
+    {
         switch (words[0])
         {
             case "press": Press(words[1], words.Length > 2 ? words[2] : null); break;

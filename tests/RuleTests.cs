@@ -76,13 +76,18 @@ public class RuleTests
     }
 
     [Fact]
-    public void At_the_area_cap_no_area_is_bought()
+    public void Nothing_is_bought_short_of_money_nor_an_area_past_the_cap()
     {
         var s = Play.Fresh();
+        s.Data().gameMoney = 999;
+        s.Execute("press clickUpdateBtn 0");
+        s.Execute("press clickUpdateBtn 1");
+        Assert.Equal((999, 0, 2), (s.Data().gameMoney, s.Data().heroLevel, s.Data().unlockedAreaNum));
+
+        s.Data().gameMoney = 100000;
         s.Data().unlockedAreaNum = s.manager.maxMergeAreaNum;
         s.Execute("press clickUpdateBtn 1");
-        Assert.Equal(100000, s.Data().gameMoney);
-        Assert.Equal(15, s.Data().unlockedAreaNum);
+        Assert.Equal((100000, 15), (s.Data().gameMoney, s.Data().unlockedAreaNum));
     }
 
     [Theory]
