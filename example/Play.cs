@@ -120,11 +120,11 @@ public partial class GameScene
         for (var i = 0; i < manager.maxMergeAreaNum; i++)
         {
             var area = manager.sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + i);
-            var heroes = area.Find("heroGrp").GetComponentsInChildren<idleHuntHeroController>().Length;
+            var heroes = area.Find("heroGrp").GetComponentsInChildren<idleHuntHeroController>();
             var held = data.heroAreaList.FirstOrDefault(h => h.areaID == i);
             s.Append($"area{i} {(i < data.unlockedAreaNum ? "open" : "locked")} outline {area.Find("areaOutline").GetComponent<SpriteRenderer>().color} {area.Find("areaBg").GetComponent<MeshRenderer>().material.name}");
             s.Append(held == null ? $" empty" : $" hero type {held.heroType} star {held.heroAreaLevel} lv {held.heroLv}");
-            s.Append(heroes > 0 ? $" ({heroes} models{(area.Find("heroGrp").GetComponentsInChildren<idleHuntHeroController>().Any(h => h.noPutEffect.activeSelf) ? ", can't put" : "")})\n" : "\n");
+            s.Append(heroes.Length > 0 ? $" ({heroes.Length} models{(heroes.Any(h => h.noPutEffect.activeSelf) ? ", can't put" : "")})\n" : "\n");
         }
         var a = manager.attrib;
         s.Append($"hunter life {a.currLife}/{a.MaxLife} spears {a.currSpearNum}/{a.MaxSpearNum} at {hero.transform.position} shot speed {hero.currShotSpeed:F2}{(hero.heldSpear.activeSelf ? " holding a spear" : "")}\n");

@@ -241,9 +241,7 @@ public class FightJobTests
         s.Wait(0.6f);
         Assert.False(areaEffect.gameObject.activeSelf);
 
-        s.Execute("press clickUpdateBtn 0");
-        s.Execute("press getNewHero");
-        s.Execute("press clickClaimHeroBtn");
+        s.BuyHero();
         s.Execute("drag area0 area1");
         var mergeEffect = Play.Shown<stgNormaHitEffect>().Single();
         Assert.True(mergeEffect.GetComponent<ParticleSystem>().isPlaying);

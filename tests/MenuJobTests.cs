@@ -67,18 +67,14 @@ public class MenuJobTests
         s.Execute("drag area1 area7");
         Assert.Equal(1, s.Data().heroAreaList.Single().areaID);
 
-        s.Execute("press clickUpdateBtn 0");
-        s.Execute("press getNewHero");
-        s.Execute("press clickClaimHeroBtn");
+        s.BuyHero();
         s.Execute("drag area0 area1");
         var merged = s.Data().heroAreaList.Single();
         Assert.Equal((1, 2), (merged.areaID, merged.heroAreaLevel));
         Assert.Contains("area1 open outline RGBA(0.76, 0.95, 0.38, 1.00) areaNormal hero type 0 star 2 lv 1 (2 models)", s.Describe());
 
         // Held over an unequal group: the level panel shakes and the group shows it can't go there.
-        s.Execute("press clickUpdateBtn 0");
-        s.Execute("press getNewHero");
-        s.Execute("press clickClaimHeroBtn");
+        s.BuyHero();
         Input.MouseDown(s.Point("area0"));
         s.Frame();
         Input.MouseMove(s.Point("area1"));

@@ -46,6 +46,14 @@ static class Play
         s.Execute("tap");
     }
 
+    /// <summary>Buys a hero, opens the box and claims it.</summary>
+    public static void BuyHero(this GameScene s)
+    {
+        s.Execute("press clickUpdateBtn 0");
+        s.Execute("press getNewHero");
+        s.Execute("press clickClaimHeroBtn");
+    }
+
     public static void StartFight(this GameScene s)
     {
         s.Execute("press startCurrGame");
