@@ -302,7 +302,7 @@ public partial class GameScene
         Hidden(state, "bossInfor", typeof(TextFx.TextFxUGUI), typeof(stgEffectCommonTimer)).GetComponent<stgEffectCommonTimer>().moveTime = 2f;
         ui.powerIcon = Obj(state, "powerIcon", typeof(Image));
         ui.powerIcon.GetComponent<Image>().fillAmount = 0f;
-        ui.furyBtn = Obj(state, "furyBtn", typeof(Image));
+        ui.furyBtn = Button(state, "furyBtn", 960, 300, "clickFuryBtn", null, ui.clickFuryBtn);
         Obj(ui.furyBtn, "furyBar", typeof(Image)).GetComponent<Image>().fillAmount = 0f;
         Anim(Obj(ui.furyBtn, "furyBar"), new Vector3(0, 5, 0), 0.3f, -1, true);
         Hidden(ui.furyBtn, "furyEffect");

@@ -35,7 +35,7 @@ public partial class GameScene
         switch (words[0])
         {
             case "press": Press(words[1], words.Length > 2 ? words[2] : null); break;
-            case "toggle": Obj(ui.settingMenuObj, words[1] + "Toggle").GetComponent<Toggle>().isOn ^= true; Frame(); break;
+            case "toggle": Toggle(words[1]); break;
             case "tap": Tap(words.Length > 1 ? Point(words[1]) : new Vector3(Screen.width / 2f, Screen.height / 2f, 0)); break;
             case "drag": Drag(Point(words[1]), Point(words[2])); break;
             case "wait": Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
@@ -96,6 +96,15 @@ public partial class GameScene
             var parameters = method.GetParameters();
             method.Invoke(target, parameters.Length == 0 ? null : new[] { Convert.ChangeType(arg, parameters[0].ParameterType, CultureInfo.InvariantCulture) });
         }
+        Frame();
+    }
+
+    /// <summary>Clicks a settings toggle, which has to be on screen as a button has.</summary>
+    public void Toggle(string name)
+    {
+        var toggle = ui.settingMenuObj.transform.Find(name + "Toggle");
+        if (toggle == null || !toggle.gameObject.activeInHierarchy) { UnityHost.log.WriteLine(name + ": that toggle is not on screen"); return; }
+        toggle.GetComponent<Toggle>().isOn ^= true;
         Frame();
     }
 

@@ -153,11 +153,15 @@ public class monsterController : MonoBehaviour
     {
         preHeroPos = idleHeroGameManager.Instance.currHero.transform.position;
 
-        // A hit makes the monster flee first; it closes in again once the flee wait is over.
+        // A hit makes the monster flee first; it closes in again once the flee wait is over. Each
+        // new move first stops the running ones, so it starts where they left it; a stopped turn
+        // never completes, so its turn ends here.
         if (isFleeing)
         {
             isFleeing = false;
             isFleedWait = true;
+            transform.DOKill();
+            attrib.isTurning = false;
             GetComponent<Animator>().SetBool(attrib.runingBoolPar, true);
             startFleeHero(attrib.currRunSpeed);
             Invoke("resetFleedWait", 1.0f);
@@ -166,6 +170,8 @@ public class monsterController : MonoBehaviour
         {
             if (Vector3.Distance(transform.position, preHeroPos) > attrib.minAtkDistance)
             {
+                transform.DOKill();
+                attrib.isTurning = false;
                 GetComponent<Animator>().SetBool(attrib.closingAnimBoolPar, true);
                 startMoveToHero(attrib.currWalkSpeed);
             }

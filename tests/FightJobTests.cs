@@ -90,10 +90,17 @@ public class FightJobTests
         Assert.True(monster.isFleeing);
         while (!monster.isFleedWait) s.Frame();
         var z = monster.transform.position.z;
-        s.Wait(0.5f);
-        Assert.True(monster.transform.position.z < z);
 
-        for (var i = 0; i < 600 && s.manager.attrib.currLife == 200f; i++) s.Frame();
+        // From the flee to the first attack no frame moves it farther than its run speed allows
+        // (a move's ease starts at twice its mean speed).
+        var last = monster.transform.position;
+        for (var i = 0; i < 600 && s.manager.attrib.currLife == 200f; i++)
+        {
+            s.Frame();
+            if (i == 15) Assert.True(monster.transform.position.z < z);
+            Assert.InRange(Vector3.Distance(last, monster.transform.position), 0f, 2f * monster.attrib.MaxRunSpeed * GameScene.frameTime);
+            last = monster.transform.position;
+        }
         Assert.Contains(200f - s.manager.attrib.currLife, new[] { 10f, 15f });
         Assert.True(s.ui.scratchEffect.activeSelf);
         Assert.True(s.Ui("gamestateGrp/bloodGrp/progrssBg").GetComponent<EnergyBar>().ValueF < 1f);
@@ -146,6 +153,9 @@ public class FightJobTests
         Assert.True(s.manager.currHeroList[0].heroAnimatior.GetBool("isVictory"));
         s.Wait(2.1f);
         Assert.True(s.Ui("resultMenu/winGrp").activeSelf);
+        Assert.Equal(60f, s.manager.currentFuryValue);
+        s.Execute("press clickFuryBtn");
+        Assert.False(s.manager.isFuryStart);
         Assert.True(s.Ui("resultMenu/levelProcessGrp/levelNumSubBg1/passInforGrp").activeSelf);
         s.Wait(2.1f);
         var paid = s.ui.currUIResultMoney;

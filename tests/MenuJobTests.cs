@@ -91,6 +91,8 @@ public class MenuJobTests
     public void J5_settings_toggles_are_inverted_and_saved()
     {
         var s = Play.Fresh();
+        s.Execute("toggle sound");
+        Assert.True(s.Data().isSoundOn);
         s.Execute("press openSettingMenu");
         Assert.False(s.ui.musicOptionBtn.GetComponent<Toggle>().isOn);
         s.Execute("toggle music");
