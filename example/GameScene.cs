@@ -371,6 +371,7 @@ public partial class GameScene
         // The new hero menu: a question mark until the box is opened, then the hero and Claim.
         var army = Hidden(canvas, "newArmyMenu");
         Obj(army, "panel_bg/heroInforGrp/heroName", typeof(Text));
+        Hidden(army, "panel_bg/heroInforGrp");
         Obj(army, "panel_bg/questionMark1");
         Button(army, "panel_bg/openButton", 540, 900, "getNewHero", null, ui.getNewHero);
         Button(army, "claimButton", 540, 400, "clickClaimHeroBtn", null, () => { ui.clickClaimHeroBtn(); ui.showMainMenu(); }).SetActive(false);

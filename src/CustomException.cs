@@ -8,7 +8,7 @@ public class CustomException : ApplicationException
 
     public CustomException() { }
 
-    public CustomException(string msg, Exception innerException) : base(msg) {
+    public CustomException(string msg, Exception innerException) : base(msg, innerException) {
         this.error = msg;
         this.innerException = innerException;
     }

@@ -381,7 +381,7 @@ public class UIController : MonoBehaviour {
     public void clickClaimHeroBtn()
     {
         Debug.Log("clickClaimHeroBtn");
-        canvasGrp.transform.Find("newArmyMenu/panel_bg/heroInforGrp").gameObject.SetActive(true);
+        canvasGrp.transform.Find("newArmyMenu/panel_bg/heroInforGrp").gameObject.SetActive(false);
         canvasGrp.transform.Find("newArmyMenu/panel_bg/questionMark1").gameObject.SetActive(true);
 
         // The reveal model is despawned before the camera UI is hidden, so its pooled instance is

@@ -941,6 +941,7 @@ public class idleHeroGameManager : MonoBehaviour
                                         for (int j = 0; j < currHeroControllerArray.Length; j++)
                                         {
                                             PoolBoss.Despawn(currHeroControllerArray[j].transform);
+                                            currHeroList.Remove(currHeroControllerArray[j]);
                                         }
                                     }
                                 }

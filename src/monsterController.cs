@@ -277,7 +277,7 @@ public class monsterController : MonoBehaviour
 
             transform.DOMove(finalmoveTarget, speed).SetSpeedBased().OnComplete(finishExtraAction);
 
-            transform.DOLookAt(finalmoveTarget, 0.3f, AxisConstraint.X);
+            transform.DOLookAt(finalmoveTarget, 0.3f, AxisConstraint.Y);
 
             attrib.isTurning = true;
         }
@@ -287,7 +287,7 @@ public class monsterController : MonoBehaviour
             // are.
             transform.DOMove(preHeroPos, speed).SetSpeedBased();
 
-            transform.DOLookAt(preHeroPos, 0.5f, AxisConstraint.X);
+            transform.DOLookAt(preHeroPos, 0.5f, AxisConstraint.Y);
         }
 
     }

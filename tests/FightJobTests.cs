@@ -40,6 +40,15 @@ public class FightJobTests
         Assert.Equal(2, s.manager.currMonsterList.Count);
         Assert.Equal(1f, s.Ui("gamestateGrp/progressGrp/progrssBg").GetComponent<EnergyBar>().ValueF);
 
+        // Walking in, each monster turns about its vertical axis to face the hunter.
+        s.Wait(1.5f);
+        foreach (var m in s.manager.currMonsterList)
+        {
+            var toHunter = s.manager.currHero.transform.position - m.transform.position;
+            toHunter.y = 0;
+            Assert.InRange((m.transform.forward - toHunter.normalized).magnitude, 0f, 0.02f);
+        }
+
         s.Data().gameSubLevel = 5;
         s.Execute("pause");
         s = Play.Restart();

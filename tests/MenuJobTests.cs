@@ -62,6 +62,7 @@ public class MenuJobTests
         s.Execute("drag area0 area1");
         Assert.Equal(1, s.Data().heroAreaList.Single().areaID);
         Assert.Contains("area0 open outline RGBA(0.76, 0.95, 0.38, 1.00) areaNormal empty", s.Describe());
+        Assert.True(Assert.Single(s.manager.currHeroList).gameObject.activeInHierarchy);
 
         // A dragged hero held over a locked area stays where it was.
         s.Execute("drag area1 area7");
@@ -72,6 +73,8 @@ public class MenuJobTests
         var merged = s.Data().heroAreaList.Single();
         Assert.Equal((1, 2), (merged.areaID, merged.heroAreaLevel));
         Assert.Contains("area1 open outline RGBA(0.76, 0.95, 0.38, 1.00) areaNormal hero type 0 star 2 lv 1 (2 models)", s.Describe());
+        Assert.Equal(2, s.manager.currHeroList.Distinct().Count(h => h.gameObject.activeInHierarchy && h.belongedToAreaID == 1));
+        Assert.Equal(2, s.manager.currHeroList.Count);
 
         // Held over an unequal group: the level panel shakes and the group shows it can't go there.
         s.BuyHero();
