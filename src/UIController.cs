@@ -402,7 +402,6 @@ public class UIController : MonoBehaviour {
         canvasGrp.transform.Find("newArmyMenu/reClaimButton").gameObject.SetActive(false);
 
         canvasGrp.transform.Find("newArmyMenu/Text (TMP)").gameObject.SetActive(false);
-        canvasGrp.transform.Find("newArmyMenu/Text (TMP)").gameObject.SetActive(false);
         canvasGrp.transform.Find("newArmyMenu/titleBg").gameObject.SetActive(false);
 
         // The merge tutorial appears once the first hero is owned and stays until tutorial 0 is
@@ -488,13 +487,13 @@ public class UIController : MonoBehaviour {
             int totalEnemy = idleHeroGameManager.Instance.levelConfigs[idleHeroGameManager.Instance.gameStutasData.gameData.gameLevel - 1].subLevelConfigs[idleHeroGameManager.Instance.gameStutasData.gameData.gameSubLevel - 1].enemyConfigs.Length + idleHeroGameManager.Instance.levelConfigs[idleHeroGameManager.Instance.gameStutasData.gameData.gameLevel - 1].subLevelConfigs[idleHeroGameManager.Instance.gameStutasData.gameData.gameSubLevel - 1].bossEnemyConfigs.Length;
             // Progress is the share of enemies no longer counted by the timers. For example, 8
             // enemies with 2 timers left gives (8 - 2) / 8 = 0.75.
-            gamestateGrp.transform.Find("progressGrp/progrssBg").gameObject.GetComponent<EnergyBar>().ValueF = (float)(totalEnemy - stg3DTime.time.getTimersCount()) / (float)totalEnemy;
+            gamestateGrp.transform.Find("progressGrp/progrssBg").gameObject.GetComponent<EnergyBar>().ValueF = (float)(totalEnemy - stg3DTime.time.getTimersCount()) / totalEnemy;
 
             Debug.Log("refreshGameStatusUI");
             if (idleHeroGameManager.Instance != null)
             {
                 Debug.Log("attrib.currLife===" + idleHeroGameManager.Instance.attrib.currLife);
-                gamestateGrp.transform.Find("bloodGrp/progrssBg").gameObject.GetComponent<EnergyBar>().ValueF = (float)idleHeroGameManager.Instance.attrib.currLife / (float)idleHeroGameManager.Instance.attrib.MaxLife;
+                gamestateGrp.transform.Find("bloodGrp/progrssBg").gameObject.GetComponent<EnergyBar>().ValueF = idleHeroGameManager.Instance.attrib.currLife / idleHeroGameManager.Instance.attrib.MaxLife;
                 gamestateGrp.transform.Find("bloodGrp/bloodText").GetComponent<TextMeshProUGUI>().text = (int)idleHeroGameManager.Instance.attrib.currLife + "/" + (int)idleHeroGameManager.Instance.attrib.MaxLife;
             }
         }
@@ -568,8 +567,7 @@ public class UIController : MonoBehaviour {
     public void clickUpdateBtn(int index)    //0 --get new hero  1---get new area
     {
 
-        int currMoneyUpdate = 0;
-        currMoneyUpdate = idleHeroGameManager.Instance.currLevelUpMoney(index);
+        int currMoneyUpdate = idleHeroGameManager.Instance.currLevelUpMoney(index);
 
         if (index == 0)
         {

@@ -920,7 +920,7 @@ public class idleHeroGameManager : MonoBehaviour
                                     {
                                         heroGrpMark = PoolBoss.Spawn(heroPrefabs[currHeroMoveAtrrib.heroType].heroPrefab[currHeroMoveAtrrib.heroAreaLevel - 1].transform, heroPrefabs[currHeroMoveAtrrib.heroType].heroPrefab[currHeroMoveAtrrib.heroAreaLevel - 1].transform.position,
                                             heroPrefabs[currHeroMoveAtrrib.heroType].heroPrefab[currHeroMoveAtrrib.heroAreaLevel - 1].transform.rotation,
-                                            sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + (i).ToString() + "/heroGrp"));
+                                            sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + i.ToString() + "/heroGrp"));
                                         heroGrpMark.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[currHeroMoveAtrrib.heroAreaLevel - 1].heroPos[j].transform.localPosition;
                                         heroGrpMark.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = i;
                                         // Pooled heroes are given this scale every time they are
@@ -1344,7 +1344,6 @@ public class idleHeroGameManager : MonoBehaviour
 
 
         int levelShowID;
-        levelShowID = 0;
         // Every enemy and boss of the current sublevel gets a one-shot timer after its
         // spawnTimeDelay. The ID returned for each timer is mapped to its config for
         // showLevelMonster.
@@ -1664,7 +1663,6 @@ public class idleHeroGameManager : MonoBehaviour
         }
         currLevelSucceed = isSucceed;
         isWaitingForResult = true;
-        CancelInvoke("showResultMenu");
         CancelInvoke("showResultMenu");
         currAttackMonster = null;
         if (currLevelSucceed)
