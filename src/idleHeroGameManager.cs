@@ -486,7 +486,7 @@ public class idleHeroGameManager : MonoBehaviour
     {
 
 
-        Transform currHero = null;
+        Transform currAreaHero = null;
         for (int i = 0; i < maxMergeAreaNum; i++)
         {
             if (i < gameStutasData.gameData.unlockedAreaNum)
@@ -502,13 +502,13 @@ public class idleHeroGameManager : MonoBehaviour
         if (isInit)
         {
             // A new game starts with one level-1 hero of type 0 in area 0.
-            gameSaveData.heroAreaAttribute gameData = new gameSaveData.heroAreaAttribute();
+            gameSaveData.heroAreaAttribute firstHeroArea = new gameSaveData.heroAreaAttribute();
 
-            gameData.areaID = 0;
-            gameData.heroAreaLevel = 1;
-            gameData.heroType = 0;
-            gameData.heroLv = 1;
-            gameStutasData.gameData.heroAreaList.Add(gameData);
+            firstHeroArea.areaID = 0;
+            firstHeroArea.heroAreaLevel = 1;
+            firstHeroArea.heroType = 0;
+            firstHeroArea.heroLv = 1;
+            gameStutasData.gameData.heroAreaList.Add(firstHeroArea);
 
 
             if (gameStutasData.gameData.heroAreaList.Count > 0)
@@ -520,14 +520,14 @@ public class idleHeroGameManager : MonoBehaviour
                     // position slots.
                     for (int i = 0; i < gameStutasData.gameData.heroAreaList[item].heroAreaLevel; i++)
                     {
-                        currHero = PoolBoss.Spawn(heroPrefabs[gameStutasData.gameData.heroAreaList[item].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].transform,
+                        currAreaHero = PoolBoss.Spawn(heroPrefabs[gameStutasData.gameData.heroAreaList[item].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].transform,
                             heroPrefabs[gameStutasData.gameData.heroAreaList[item].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].transform.position,
                             heroPrefabs[gameStutasData.gameData.heroAreaList[item].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].transform.rotation,
                             sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[item].areaID.ToString() + "/heroGrp"));
 
-                        currHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].heroPos[i].transform.localPosition;
-                        currHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = gameStutasData.gameData.heroAreaList[item].areaID;
-                        currHeroList.Add(currHero.gameObject.GetComponent<idleHuntHeroController>());
+                        currAreaHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].heroPos[i].transform.localPosition;
+                        currAreaHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = gameStutasData.gameData.heroAreaList[item].areaID;
+                        currHeroList.Add(currAreaHero.gameObject.GetComponent<idleHuntHeroController>());
                     }
                 }
             }
@@ -541,14 +541,14 @@ public class idleHeroGameManager : MonoBehaviour
                 {
                     for (int i = 0; i < gameStutasData.gameData.heroAreaList[item].heroAreaLevel; i++)
                     {
-                        currHero = PoolBoss.Spawn(heroPrefabs[gameStutasData.gameData.heroAreaList[item].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].transform,
+                        currAreaHero = PoolBoss.Spawn(heroPrefabs[gameStutasData.gameData.heroAreaList[item].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].transform,
                             heroPrefabs[gameStutasData.gameData.heroAreaList[item].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].transform.position,
                            heroPrefabs[gameStutasData.gameData.heroAreaList[item].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].transform.rotation,
                            sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[item].areaID.ToString() + "/heroGrp"));
 
-                        currHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].heroPos[i].transform.localPosition;
-                        currHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = gameStutasData.gameData.heroAreaList[item].areaID;
-                        currHeroList.Add(currHero.gameObject.GetComponent<idleHuntHeroController>());
+                        currAreaHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[gameStutasData.gameData.heroAreaList[item].heroAreaLevel - 1].heroPos[i].transform.localPosition;
+                        currAreaHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = gameStutasData.gameData.heroAreaList[item].areaID;
+                        currHeroList.Add(currAreaHero.gameObject.GetComponent<idleHuntHeroController>());
                     }
                 }
             }
@@ -810,17 +810,17 @@ public class idleHeroGameManager : MonoBehaviour
                             {
                                 if (gameStutasData.gameData.heroAreaList[i].areaID != currHeroMoveAtrrib.areaID)
                                 {
-                                    bool isBoolInheroConfigs = true;
+                                    bool isNextHeroLvInConfigs = true;
                                     // Above area level 4, a merge raises heroLv instead of the
                                     // area level. The highlight is shown only if the config has a
                                     // hero at heroLv + 1 for this type and star level.
                                     if (currHeroMoveAtrrib.heroAreaLevel > 4)
                                     {
-                                        isBoolInheroConfigs = GameConfig.Instance.HeroConfigs.Exists(h => (int)h.Type == currHeroMoveAtrrib.heroType && h.StarLevel == currHeroMoveAtrrib.heroAreaLevel && h.HeroLevel == currHeroMoveAtrrib.heroLv + 1);
+                                        isNextHeroLvInConfigs = GameConfig.Instance.HeroConfigs.Exists(h => (int)h.Type == currHeroMoveAtrrib.heroType && h.StarLevel == currHeroMoveAtrrib.heroAreaLevel && h.HeroLevel == currHeroMoveAtrrib.heroLv + 1);
                                     }
                                     if (gameStutasData.gameData.heroAreaList[i].heroAreaLevel == currHeroMoveAtrrib.heroAreaLevel &&
                                         gameStutasData.gameData.heroAreaList[i].heroType == currHeroMoveAtrrib.heroType &&
-                                        gameStutasData.gameData.heroAreaList[i].heroLv == currHeroMoveAtrrib.heroLv && isBoolInheroConfigs)
+                                        gameStutasData.gameData.heroAreaList[i].heroLv == currHeroMoveAtrrib.heroLv && isNextHeroLvInConfigs)
                                     {
                                         sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[i].areaID.ToString() + "/areaBg").gameObject.GetComponent<MeshRenderer>().material = areaMode[2];
                                     }
@@ -992,14 +992,14 @@ public class idleHeroGameManager : MonoBehaviour
 
                                             for (int j = 0; j < gameStutasData.gameData.heroAreaList[i].heroAreaLevel; j++)
                                             {
-                                                Transform currHeroRch = PoolBoss.Spawn(heroPrefabs[gameStutasData.gameData.heroAreaList[i].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].transform,
+                                                Transform currMergedHero = PoolBoss.Spawn(heroPrefabs[gameStutasData.gameData.heroAreaList[i].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].transform,
                                                     heroPrefabs[gameStutasData.gameData.heroAreaList[i].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].transform.position,
                                                     heroPrefabs[gameStutasData.gameData.heroAreaList[i].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].transform.rotation,
                                                     sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[i].areaID.ToString() + "/heroGrp"));
-                                                currHeroRch.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].heroPos[j].transform.localPosition;
-                                                currHeroRch.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = currHeroLocateAreaIndex;
-                                                currHeroRch.localScale = new Vector3(30f / 10.5f, 0.2f, 30f / 10.5f);
-                                                currHeroList.Add(currHeroRch.gameObject.GetComponent<idleHuntHeroController>());
+                                                currMergedHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].heroPos[j].transform.localPosition;
+                                                currMergedHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = currHeroLocateAreaIndex;
+                                                currMergedHero.localScale = new Vector3(30f / 10.5f, 0.2f, 30f / 10.5f);
+                                                currHeroList.Add(currMergedHero.gameObject.GetComponent<idleHuntHeroController>());
                                             }
 
                                             currHeroControllerArray = currHeroMoveGrp.GetComponentsInChildren<idleHuntHeroController>();
@@ -1033,9 +1033,9 @@ public class idleHeroGameManager : MonoBehaviour
                                     }
                                     else
                                     {
-                                        bool isBoolInheroConfigs = GameConfig.Instance.HeroConfigs.Exists(h => (int)h.Type == currHeroMoveAtrrib.heroType && h.StarLevel == currHeroMoveAtrrib.heroAreaLevel && h.HeroLevel == currHeroMoveAtrrib.heroLv + 1);
+                                        bool isNextHeroLvInConfigs = GameConfig.Instance.HeroConfigs.Exists(h => (int)h.Type == currHeroMoveAtrrib.heroType && h.StarLevel == currHeroMoveAtrrib.heroAreaLevel && h.HeroLevel == currHeroMoveAtrrib.heroLv + 1);
                                         if (gameStutasData.gameData.heroAreaList[i].heroAreaLevel == currHeroMoveAtrrib.heroAreaLevel
-                                            && isBoolInheroConfigs)
+                                            && isNextHeroLvInConfigs)
                                         {
                                             currHeroControllerArray = sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[i].areaID.ToString() + "/heroGrp").gameObject.GetComponentsInChildren<idleHuntHeroController>();
 
@@ -1063,14 +1063,14 @@ public class idleHeroGameManager : MonoBehaviour
                                             PoolBoss.Spawn(heroUpdateEffect.transform, sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[i].areaID.ToString()).position, heroUpdateEffect.transform.rotation, null);
                                             for (int j = 0; j < gameStutasData.gameData.heroAreaList[i].heroAreaLevel; j++)
                                             {
-                                                Transform currHeroRch = PoolBoss.Spawn(heroPrefabs[gameStutasData.gameData.heroAreaList[i].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].transform,
+                                                Transform currMergedHero = PoolBoss.Spawn(heroPrefabs[gameStutasData.gameData.heroAreaList[i].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].transform,
                                                     heroPrefabs[gameStutasData.gameData.heroAreaList[i].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].transform.position,
                                                     heroPrefabs[gameStutasData.gameData.heroAreaList[i].heroType].heroPrefab[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].transform.rotation,
                                                     sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[i].areaID.ToString() + "/heroGrp"));
-                                                currHeroRch.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].heroPos[j].transform.localPosition;
-                                                currHeroRch.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = currHeroLocateAreaIndex;
-                                                currHeroRch.localScale = new Vector3(30f / 10.5f, 0.2f, 30f / 10.5f);
-                                                currHeroList.Add(currHeroRch.gameObject.GetComponent<idleHuntHeroController>());
+                                                currMergedHero.gameObject.GetComponent<idleHuntHeroController>().oriLocalPostion = heroPosAttribs[gameStutasData.gameData.heroAreaList[i].heroAreaLevel - 1].heroPos[j].transform.localPosition;
+                                                currMergedHero.gameObject.GetComponent<idleHuntHeroController>().belongedToAreaID = currHeroLocateAreaIndex;
+                                                currMergedHero.localScale = new Vector3(30f / 10.5f, 0.2f, 30f / 10.5f);
+                                                currHeroList.Add(currMergedHero.gameObject.GetComponent<idleHuntHeroController>());
                                             }
 
                                             currHeroControllerArray = currHeroMoveGrp.GetComponentsInChildren<idleHuntHeroController>();
@@ -1177,7 +1177,7 @@ public class idleHeroGameManager : MonoBehaviour
             rabbitRunDistDic.Clear();
             rabbitRunDistList.Clear();
 
-            float rabbitHahaDistance = 0f;
+            float rabbitRunDist = 0f;
             idleHuntMonsterController firstAttackRabbitMark;
 
             //用字典存储敌人和当前区域的距离
@@ -1186,15 +1186,15 @@ public class idleHeroGameManager : MonoBehaviour
                 // Adding 0.000001 × i keeps two monsters at the same distance from producing the
                 // same key, so each can still be stored in the distance dictionary. For example,
                 // two monsters both 3.0 away become keys 3.0 and 3.000001.
-                rabbitHahaDistance = Vector3.Distance(currMonsterList[i].transform.position, sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[j].areaID.ToString()).position) + 0.000001f * i;
-                if (!rabbitRunDistDic.ContainsKey(rabbitHahaDistance))
+                rabbitRunDist = Vector3.Distance(currMonsterList[i].transform.position, sceneGrp.transform.Find("BaseTribeGrp/mergeArea/area" + gameStutasData.gameData.heroAreaList[j].areaID.ToString()).position) + 0.000001f * i;
+                if (!rabbitRunDistDic.ContainsKey(rabbitRunDist))
                 {
-                    rabbitRunDistDic.Add(rabbitHahaDistance, currMonsterList[i]);
+                    rabbitRunDistDic.Add(rabbitRunDist, currMonsterList[i]);
                 }
 
-                if (!rabbitRunDistList.Contains(rabbitHahaDistance))
+                if (!rabbitRunDistList.Contains(rabbitRunDist))
                 {
-                    rabbitRunDistList.Add(rabbitHahaDistance);
+                    rabbitRunDistList.Add(rabbitRunDist);
                 }
             }
 

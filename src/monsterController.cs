@@ -98,7 +98,7 @@ public class monsterController : MonoBehaviour
         idleHeroGameManager.Instance.uiController.refreshGameStatusUI();
     }
 
-    public void spawnTxtEffect(float num, float isHead)
+    public void spawnTxtEffect(float damage, float powerMultiNum)
     {
         float offsetY = 0.1f;
      
@@ -108,7 +108,7 @@ public class monsterController : MonoBehaviour
 
         // Only values above 1 pick the critical text; exactly 1 shows normal text. Both spawns use
         // the critical prefab's rotation.
-        if(isHead > 1)
+        if(powerMultiNum > 1)
         {
             tmpTrans = PoolBoss.Spawn(idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect, pos, idleHeroGameManager.Instance.monsterDmgCriticalTxtEffect.rotation);
         }
@@ -121,7 +121,7 @@ public class monsterController : MonoBehaviour
 
         // Shows two decimals with group separators, e.g. 1234.5 becomes 1,234.50 under an English
         // culture.
-        tmpTrans.gameObject.GetComponent<TextMeshPro>().text = string.Format("{0:N2}", num);
+        tmpTrans.gameObject.GetComponent<TextMeshPro>().text = string.Format("{0:N2}", damage);
     }
 
     public void dead()
