@@ -429,7 +429,7 @@ public class idleHeroGameManager : MonoBehaviour
         rabbitRunDistList = new List<float>();
         levelShowMonsterAtrribDic = new Dictionary<int, enemyConfig>();
 
-        nearestMonstersArray = new GameObject[15];
+        nearestMonstersArray = new GameObject[maxMergeAreaNum];
         heroBuyRandomList = new List<heroArmyAttrib>();
 
         creatLevel(gameStutasData.gameData.gameLevel);
@@ -1203,8 +1203,8 @@ public class idleHeroGameManager : MonoBehaviour
             // nearest one to this area. The list always holds at least one entry here because an
             // empty monster list returns early.
             rabbitRunDistDic.TryGetValue(rabbitRunDistList[0], out firstAttackRabbitMark);
-            // The area ID is used as an index into nearestMonstersArray, which has 15 slots. This
-            // matches maxMergeAreaNum, so an area ID of 15 or more would be out of range.
+            // The area ID is used as an index into nearestMonstersArray, which has maxMergeAreaNum
+            // slots, one for each area.
             nearestMonstersArray[gameStutasData.gameData.heroAreaList[j].areaID] = firstAttackRabbitMark.gameObject;
         }
 
